@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace DeleteFromEntitySet
+{
+    public partial class MainPage : UserControl
+    {
+        public MainPage()
+        {
+            // Builds the grid and ArtistsGridView from the XAML; must run before using them.
+            InitializeComponent();
+        }
+    }
+}
