@@ -5,8 +5,6 @@ namespace DeleteFromEntitySet {
     using System.Diagnostics;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Ink;
-    using System.Windows.Media.Animation;
     
     
     public partial class App : Application {

@@ -379,6 +379,11 @@ namespace DeleteFromEntitySet
 
         #endregion
 
+        protected EntityCollectionViewBase(IEntityCollection<TEntity> collection, Func<bool> canAdd, Func<bool> canRemove, Func<int> count)
+            : this(collection, new EntityCollectionViewDelegates<TEntity> { Add = collection.Add, CanAdd = canAdd, CanRemove = canRemove, Count = count, Remove = collection.Remove })
+        {
+        }
+
         protected EntityCollectionViewBase(IEnumerable<TEntity> entities, EntityCollectionViewDelegates<TEntity> delegates)
         {
             this.entities = entities;

@@ -25,6 +25,6 @@ namespace Microsoft.Practices.Composite.Presentation.Commands
         /// <exception cref="ArgumentNullException">When both <paramref name="executeMethod"/> and <paramref name="canExecuteMethod"/> ar <see langword="null" />.</exception>
         public ActionCommand(Action executeMethod, Func<bool> canExecuteMethod) 
             : 
-                  base(o => executeMethod(), canExecuteMethod == null ? (Func<object, bool>)null : o => canExecuteMethod()) {}
+                  base(executeMethod == null ? (Action<object>)null : o => executeMethod(), canExecuteMethod == null ? (Func<object, bool>)null : o => canExecuteMethod()) {}
     }
 }
