@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Windows;
-using ChinookService;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
