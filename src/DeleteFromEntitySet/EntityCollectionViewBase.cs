@@ -16,8 +16,8 @@ namespace DeleteFromEntitySet
         where TEntity : Entity, new()
     {
         /// <summary>
-        /// Reads, enumeration and indexing use this sequence, while every change goes through the
-        /// supplied callbacks.
+        /// Enumeration, indexing and lookups use this sequence, while the count and every change go
+        /// through the supplied callbacks.
         /// </summary>
         private readonly IEnumerable<TEntity> entities;
         private readonly EntityCollectionViewDelegates<TEntity> delegates;
@@ -124,7 +124,7 @@ namespace DeleteFromEntitySet
             TEntity entity = this.entities.ElementAt(index);
             if (entity != null)
             {
-                this.delegates.Remove(entity);
+                this.Remove(entity);
             }
         }
 

@@ -19,9 +19,10 @@ namespace DeleteFromEntitySet
         {
             context = new ChinookContext();
             context.PropertyChanged += OnContextPropertyChanged;
-            // Both commands are enabled only while the context reports pending changes.
-            SubmitChangesCommand = new ActionCommand(() => context.SubmitChanges(), () => context.HasChanges);
-            RejectChangesCommand = new ActionCommand(() => context.RejectChanges(), () => context.HasChanges);
+            // Both commands are enabled only while the context reports pending changes and no submit
+            // is under way.
+            SubmitChangesCommand = new ActionCommand(() => context.SubmitChanges(), () => context.HasChanges && !context.IsSubmitting);
+            RejectChangesCommand = new ActionCommand(() => context.RejectChanges(), () => context.HasChanges && !context.IsSubmitting);
         }
 
         private void OnContextPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -35,6 +36,8 @@ namespace DeleteFromEntitySet
             else if (e.PropertyName == "IsSubmitting")
             {
                 IsLoading = context.IsSubmitting;
+                SubmitChangesCommand.RaiseCanExecuteChanged();
+                RejectChangesCommand.RaiseCanExecuteChanged();
             }
             else if (e.PropertyName == "HasChanges")
             {

@@ -42,6 +42,16 @@ namespace DeleteFromEntitySet.Tests
 
         public static AppRun Start(bool withService, params string[] lines)
         {
+            return Start(withService, () => new App(), lines);
+        }
+
+        public static AppRun Start(Func<App> createApp, params string[] lines)
+        {
+            return Start(true, createApp, lines);
+        }
+
+        private static AppRun Start(bool withService, Func<App> createApp, string[] lines)
+        {
             var run = new AppRun();
             var address = FreeAddress();
             var output = new StringWriter();
@@ -51,7 +61,7 @@ namespace DeleteFromEntitySet.Tests
             Console.SetError(script);
             try
             {
-                Plugin.Run(() => new App(), new Uri(address), new StringReader(string.Join("\n", lines)), output);
+                Plugin.Run(createApp, new Uri(address), new StringReader(string.Join("\n", lines)), output);
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Windows.Controls;
 using DeleteFromEntitySet.Web;
 using Xunit;
 
@@ -59,6 +60,31 @@ namespace DeleteFromEntitySet.Tests
             Assert.Contains("SubmitChangesButton \"Submit Changes\" enabled", run.Pages[3]);
             Assert.Contains("SubmitChangesButton \"Submit Changes\" disabled", run.LastPage);
             Assert.Equal("Aerosmith Live", (string)run.Service.Rows("Artist").Single(a => (int)a["ArtistId"] == 3)["Name"]);
+        }
+
+        [Fact]
+        public void SubmitAndRejectButtons_AreDisabledWhileASubmitIsUnderWay()
+        {
+            Func<App> pressAgainWhileSubmitting = () =>
+            {
+                var app = new App();
+                app.Startup += (sender, e) =>
+                {
+                    var page = app.RootVisual;
+                    var model = (MyViewModel)page.DataContext;
+                    model.PropertyChanged += (s, args) => SynchronizationContext.Current.Post(state =>
+                    {
+                        ((Button)page.FindName("SubmitChangesButton")).Click();
+                        ((Button)page.FindName("RejectChangesButton")).Click();
+                    }, null);
+                };
+                return app;
+            };
+
+            var run = AppRun.Start(pressAgainWhileSubmitting, "ArtistsGridView Insert", "ArtistsGridView Set Name Led Zeppelin", "ArtistsGridView Commit", "SubmitChangesButton Click");
+
+            Assert.Single(run.Service.Rows("Artist"), a => (string)a["Name"] == "Led Zeppelin");
+            Assert.Contains("[8] ArtistId=30 Name=Led Zeppelin", run.LastPage);
         }
 
         [Fact]

@@ -41,13 +41,14 @@ namespace DeleteFromEntitySet.Tests
         }
 
         [Fact]
-        public void RemovingVeto_KeepsTheEntity_InRemoveAndClear()
+        public void RemovingVeto_KeepsTheEntity_InRemoveRemoveAtAndClear()
         {
             var view = LoadedArtists(out var context);
             var azymuth = view.Single(a => a.ArtistId == 26);
             view.Removing += (sender, e) => e.Cancel = e.Entity == azymuth;
 
             Assert.False(view.Remove(azymuth));
+            view.RemoveAt(view.IndexOf(azymuth));
             view.Clear();
 
             Assert.Equal(new[] { azymuth }, view.ToArray());
@@ -80,10 +81,11 @@ namespace DeleteFromEntitySet.Tests
         }
 
         [Fact]
-        public void Command_WithBothDelegatesNull_Throws()
+        public void Command_WithBothDelegatesNull_Throws_WithOnlyACondition_ExecutesNothing()
         {
             Assert.Throws<ArgumentNullException>(() => new ActionCommand(null, null));
             Assert.Throws<ArgumentNullException>(() => new DelegateCommand<object>(null, null));
+            new ActionCommand(null, () => true).Execute(null);
         }
 
         private static EntitySetCollectionView<Artist> LoadedArtists(out ChinookContext context)
