@@ -19,7 +19,7 @@ namespace DeleteFromEntitySet {
         }
         
         private void Application_Startup(object sender, StartupEventArgs e) {
-            this.RootVisual = new MainPage();;
+            this.RootVisual = new MainPage();
         }
         
         private void Application_Exit(object sender, EventArgs e) {
