@@ -30,7 +30,7 @@ namespace Microsoft.Practices.Composite.Presentation.Commands
         /// </summary>
         /// <param name="executeMethod">Delegate to execute when Execute is called on the command.</param>
         /// <param name="canExecuteMethod">Delegate to execute when CanExecute is called on the command. This can be null.</param>
-        /// <exception cref="ArgumentNullException">When both <paramref name="executeMethod"/> and <paramref name="canExecuteMethod"/> ar <see langword="null" />.</exception>
+        /// <exception cref="ArgumentNullException">When both <paramref name="executeMethod"/> and <paramref name="canExecuteMethod"/> are <see langword="null" />.</exception>
         public DelegateCommand(System.Action<T> executeMethod, System.Func<T, bool> canExecuteMethod)
         {
             // One delegate may be null but not both; a command that does nothing and has no
