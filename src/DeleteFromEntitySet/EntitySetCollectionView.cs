@@ -11,7 +11,7 @@ namespace DeleteFromEntitySet
     public class EntitySetCollectionView<TEntity> : EntityCollectionViewBase<TEntity> 
                                                         where TEntity : Entity, new()
     {
-        #region Public Methods
+        #region Constructors
 
         /// <summary>
         /// Initializes a new instance of the <see cref="EntitySetCollectionView&lt;TEntity&gt;" /> using the provided EntitySet as the data source.
@@ -26,6 +26,6 @@ namespace DeleteFromEntitySet
         {
         }
 
-        #endregion Public Methods
+        #endregion Constructors
     }
 }
