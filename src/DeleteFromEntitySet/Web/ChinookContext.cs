@@ -79,8 +79,7 @@ namespace DeleteFromEntitySet.Web
             // ValidateMethod runs before the query is built so a call with invalid parameters
             // fails before reaching the service.
             this.ValidateMethod("GetAlbumsQuery", null);
-            // The two booleans passed to CreateQuery differ between the two flags; keep them as
-            // they are unless the service operation changes.
+            // The query has no side effects and can be composed.
             return base.CreateQuery<Album>("GetAlbums", null, false, true);
         }
         
